@@ -1,0 +1,7 @@
+/// <summary>
+/// Receives a single click.
+/// </summary>
+public interface IClickHandler
+{
+    public void OnClick();
+}

@@ -1,0 +1,7 @@
+/// <summary>
+/// Called when a button is released.
+/// </summary>
+public interface IUpButtonHandler
+{
+    public void OnUp();
+}
