@@ -14,6 +14,7 @@ public class PlayerInstaller : MonoInstaller
 
     public override void InstallBindings()
     {
+        Container.Bind<InputController>().AsSingle();
         // The two Transform arguments go in order to the camera and the rotation target
         // parameters.
         Container.Bind<CamController>().AsSingle().WithArguments(cam, rotateTargetCam);
@@ -28,5 +29,6 @@ public class PlayerInstaller : MonoInstaller
         Container.Bind<Player>().FromComponentInHierarchy().AsSingle();
 
         Container.Bind<PlayerHand>().FromComponentInHierarchy().AsSingle();
+        Container.Bind<CamInteractions.CamInteractor>().FromComponentInHierarchy().AsSingle();
     }
 }
