@@ -189,15 +189,16 @@ namespace Example
 
         private static void Monologues(Animator dealer, Transform pivot, AudioClip blip, AudioSource uiAudio)
         {
-            var window = Go("MonologueWindow", _canvas, ui: true);
+            var root = Go("Monologues", _canvas, ui: true);
+            var window = Go("MonologueWindow", root.transform, ui: true);
             var button = Go("ContinueButton", window.transform, ui: true);
             var trollCam = Go("TrollfaceVCam", null, new Vector3(0, 2, 1)).Add<CinemachineCamera>();
             trollCam.enabled = false;
-            var system = window.Add<MonologuesSystem>().Set("dealerAnimator", dealer).Set("monologueWindow", window)
+            var system = root.Add<MonologuesSystem>().Set("dealerAnimator", dealer).Set("monologueWindow", window)
                 .Set("author", Text("MonologueAuthor", window.transform)).Set("text", Text("MonologueText", window.transform))
                 .Set("manualModeIndicator", Text("ManualIndicator", window.transform, "Нажми, чтобы продолжить").gameObject)
                 .Set("manualModeContinueButton", button.Add<Button>()).Set("playerCamCinemachine", pivot.GetComponentInChildren<CinemachineCamera>())
-                .Set("letterWriteTime", 0.03f).Set("blipsAudioSource", window.Add<AudioSource>()).Set("phrasesAutoDelay", 0.5f)
+                .Set("letterWriteTime", 0.03f).Set("blipsAudioSource", root.Add<AudioSource>()).Set("phrasesAutoDelay", 0.5f)
                 .Set("monologuesCameraPool", new Dictionary<MonologueCameraId, CinemachineCamera> { [MonologueCameraId.Trollface] = trollCam });
             button.GetComponent<Button>().onClick.AddListener(system.ProccessClick);
             button.Add<UIButtonSound>().Set("clickClip", Clip("click")).Set("uiAudioSource", uiAudio);
@@ -349,14 +350,15 @@ namespace Example
                 .Set("memeTypesCoefsOutputs", System.Enum.GetValues<SingleMemeType>().ToDictionary(type => type, type => Text($"Coef_{type}", coefs.transform)))
                 .Set("patternsCoefsOutputs", patterns.ToDictionary(pattern => pattern, pattern => Text($"Coef_{pattern.PatternName}", coefs.transform)));
 
-            var info = Go("MemeInfoPanel", _canvas, ui: true).Hidden();
+            var viewer = Go("MemeInfo", _canvas, ui: true);
+            var info = Go("MemeInfoPanel", viewer.transform, ui: true).Hidden();
             var typeViews = System.Enum.GetValues<SingleMemeType>().Select(type =>
             {
                 var go = Go($"TypeView_{type}", _canvas, ui: true);
                 return go.Add<HighlitableMemeTypeView>().Set("MemeType", type).Set("highlightableImage", go.Add<Image>()).Set("markedColor", Color.green)
                     .Set("typeName", Text($"TypeName_{type}", go.transform)).Set("typeCoef", Text($"TypeCoef_{type}", go.transform));
             }).ToList();
-            info.Add<MemeSlotsInfoViewer>().Set("memeSlots", slots.ToList()).Set("memeInfoContainer", info.transform)
+            viewer.Add<MemeSlotsInfoViewer>().Set("memeSlots", slots.ToList()).Set("memeInfoContainer", info.transform)
                 .Set("memeName", Text("InfoName", info.transform)).Set("memeTypes", Text("InfoTypes", info.transform))
                 .Set("memeSize", Text("InfoSize", info.transform)).Set("memeCost", Text("InfoCost", info.transform)).Set("memeTypesViews", typeViews);
         }

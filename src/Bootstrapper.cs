@@ -26,7 +26,7 @@ public class Bootstrapper : MonoBehaviour
 
         _player.Initialize();
         _controller.Initialize();
-        
+        initialMonologues.ForEach(_monologuesSystem.AddMonologue);
     }
 
     /// <summary>

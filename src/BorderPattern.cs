@@ -12,8 +12,8 @@ public sealed class BorderPattern : BasePatternData
         var mask = new bool[boardWidth, boardHeight];
         if (boardWidth < 3 || boardHeight < 3)
         {
-            // Below 3x3 the mask is all false, which makes FindMatches throw.
-            return mask;
+            // Below 3x3 there are no inner cells: the 3x3 mask does not fit the board, so no matches.
+            return new bool[3, 3] { { false, false, false }, { false, true, false }, { false, false, false } };
         }
 
         for (var x = 1; x < boardWidth - 1; x++)

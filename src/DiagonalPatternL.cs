@@ -4,12 +4,13 @@ using UnityEngine;
 public sealed class DiagonalPatternL : BasePatternData
 {
     /// <summary>
-    /// Board-sized mask with the main diagonal from (0,0); on a 4x2 board only (0,0) and (1,1).
+    /// Square mask of the shorter side with the main diagonal, so it slides along the longer side;
+    /// on a 4x2 board (0,0)-(1,1), (1,0)-(2,1) and (2,0)-(3,1).
     /// </summary>
     protected override bool[,] GetPatternMask(int boardWidth, int boardHeight)
     {
-        var mask = new bool[boardWidth, boardHeight];
         var patternLength = Mathf.Min(boardWidth, boardHeight);
+        var mask = new bool[patternLength, patternLength];
         for (var index = 0; index < patternLength; index++)
         {
             mask[index, index] = true;

@@ -21,8 +21,7 @@ public sealed class HighlitableMemeTypeView : MonoBehaviour
     private Color unmarkedColor;
 
     /// <summary>
-    /// Fills the name and coefficient once, then follows replacements; each replace event
-    /// overwrites the text whatever its key.
+    /// Fills the name and coefficient once, then follows the replacements of its own MemeType.
     /// </summary>
     [Inject]
     private void Construct(CoefsRepository coefsRepository, MemeTypesStylesConfig memeTypesStylesConfig)
@@ -37,7 +36,7 @@ public sealed class HighlitableMemeTypeView : MonoBehaviour
             typeName.color = memeTypesStylesConfig.Styles[MemeType].fontColor;
         }
         
-        coefsRepository.MemeTypesCoefs.ObserveReplace().Subscribe(entry => 
+        coefsRepository.MemeTypesCoefs.ObserveReplace().Where(entry => entry.Key == MemeType).Subscribe(entry => 
             typeCoef.text = entry.NewValue.ToString()
         );
     }

@@ -90,10 +90,8 @@ public class InputController
 
     private void ReadPc(Keyboard keyboard, Mouse mouse, Vector2 delta)
     {
-        if (delta != Vector2.zero)
-        {
-            OnPcMouseDelta?.Invoke(delta);
-        }
+        // Every frame, so the cursor's hover follows the pointer even when it is placed rather than moved.
+        OnPcMouseDelta?.Invoke(delta);
 
         if (mouse.leftButton.wasPressedThisFrame)
         {

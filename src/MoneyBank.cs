@@ -26,9 +26,8 @@ public sealed class MoneyBank
 		if (_balance.Value - amount >= 0)
 		{
 			_balance.Value -= amount;
-			// The positive amount spent is raised, so listeners cannot tell spending from adding
-			// by sign.
-			_onBalanceChange.OnNext(amount);
+			// The amount spent is raised negative, so listeners tell spending from adding by sign.
+			_onBalanceChange.OnNext(-amount);
 			Debug.Log($"Bal: {_balance.Value}");
 			return true;
 		}

@@ -67,7 +67,7 @@ public static class NumberFormatUtils {
         }
 
         if (!double.TryParse(
-                body.Substring(0, numEnd).Replace(".", ","),
+                body.Substring(0, numEnd).Replace(",", "."),
                 NumberStyles.Float,
                 CultureInfo.InvariantCulture,
                 out double numberVal)) {

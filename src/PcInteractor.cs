@@ -39,13 +39,13 @@ public class PcInteractor : MonoBehaviour
     }
 
     /// <summary>
-    /// Press and release both need the ray to hit something. On release, OnUp goes to the object
+    /// Only the press needs the ray to hit something. On release, OnUp goes to the object
     /// that was pressed, not the one now under the cursor.
     /// </summary>
     private void Hold(bool isDown)
     {
         if (!Physics.Raycast(mainCam.ScreenPointToRay(Mouse.current.position.ReadValue()), out RaycastHit hit, 10,
-                layerMask, QueryTriggerInteraction.Ignore))
+                layerMask, QueryTriggerInteraction.Ignore) && isDown)
         {
             return;
         }

@@ -10,7 +10,7 @@ public class PlayerConfig : ScriptableObject
     public float mass = 1f;
     public float damping = 0.1f;
     /// <summary>
-    /// Added to _yAspect every frame the player is airborne.
+    /// Subtracted from _yAspect every frame the player is airborne.
     /// </summary>
     public float gravity = 9.8f;
     public float speed = 5f;

@@ -127,7 +127,7 @@ public class PlayerController : IDisposable
 
         var speed = _isSit ? _config.sitSpeed : _isRunning ? _config.runSpeed : _config.speed;
 
-        // Leaving the ground clears any upward value so walking off a ledge starts from zero.
+        // Leaving the ground clears any leftover downward value so walking off a ledge starts from zero.
         if (isBeenGrounded && !_cc.isGrounded)
         {
             if (_yAspect < 0)
@@ -136,9 +136,9 @@ public class PlayerController : IDisposable
 
         if (!_cc.isGrounded)
         {
-            // Gravity's sign is positive here, so _yAspect below zero means upward motion is spent
-            // and the player is falling.
-            _yAspect += _config.gravity * Time.deltaTime;
+            // Gravity pulls _yAspect down; below zero the upward motion is spent and the player is
+            // falling.
+            _yAspect -= _config.gravity * Time.deltaTime;
         }
 
         isBeenGrounded = _cc.isGrounded;

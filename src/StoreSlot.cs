@@ -325,7 +325,7 @@ public sealed class StoreSlot : MonoBehaviour, IInteract
     #endregion
 
     #region IInteract
-    float IInteract.TimeToUse => 0;
+    float IInteract.TimeToUse => _storeSlotsConfig.TimeToUse;
 
 	string IInteract.Name => !_itemData ? "Нет предложения" : _itemData.Title;
 	

@@ -8,7 +8,7 @@ using UnityEngine;
 public sealed class StoreSlotsConfig : ScriptableObject 
 {
     /// <summary>
-    /// Not read by StoreSlot, whose TimeToUse is always 0.
+    /// How long a StoreSlot is held to buy (its TimeToUse).
     /// </summary>
     [field: SerializeField]
     public float TimeToUse { get; private set; } = 1f;

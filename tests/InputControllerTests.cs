@@ -15,7 +15,7 @@ public class InputControllerTests
         _input.Initialize();
         _input.OnMove += v => _log.Add($"Move {v.x} {v.y}");
         _input.OnLook += v => _log.Add($"Look {v.x} {v.y}");
-        _input.OnPcMouseDelta += v => _log.Add($"PcDelta {v.x} {v.y}");
+        _input.OnPcMouseDelta += v => { if (v != Vector2.zero) _log.Add($"PcDelta {v.x} {v.y}"); };
         _input.OnRun += b => _log.Add($"Run {b}");
         _input.OnSit += b => _log.Add($"Sit {b}");
         _input.OnJump += b => _log.Add($"Jump {b}");

@@ -99,14 +99,10 @@ namespace UnityEngine.InputSystem
         public ButtonControl leftButton { get; } = new();
         public ButtonControl rightButton { get; } = new();
 
-        // Host API: MoveBy turns a locked cursor (delta only); WarpTo moves the pointer (delta follows).
+        // Host API: MoveBy turns a locked cursor (delta only); WarpTo places the pointer (no delta).
         public void MoveBy(Vector2 d) => _moved += d;
 
-        public void WarpTo(Vector2 p)
-        {
-            _moved += p - _raw;
-            _raw = p;
-        }
+        public void WarpTo(Vector2 p) => _raw = p;
 
         internal void Latch()
         {

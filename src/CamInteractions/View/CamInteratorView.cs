@@ -86,8 +86,7 @@ namespace CamInteractions.View
             if (interract.Name.Length > 0)
             {
                 objNameContainer.gameObject.SetActive(true);
-                // Uses the description's duration, not objNameMoveTime.
-                objNameContainer.DOAnchorPosX(objNameMoveXEnd, objDesMoveTime).From(new Vector2(objNameMoveXStrt, objNameContainer.anchoredPosition.y)).SetEase(Ease.OutCubic);
+                objNameContainer.DOAnchorPosX(objNameMoveXEnd, objNameMoveTime).From(new Vector2(objNameMoveXStrt, objNameContainer.anchoredPosition.y)).SetEase(Ease.OutCubic);
                 objName.text = interract.Name;
             }
 
@@ -101,9 +100,7 @@ namespace CamInteractions.View
             if (interract.UseText.Length > 0)
             {
                 objUseContainer.gameObject.SetActive(true);
-                // Reuses the description's X positions and duration; the objUse fields are never
-                // read.
-                objUseContainer.DOAnchorPosX(objDesMoveXEnd, objDesMoveTime).From(new Vector2(objDesMoveXStrt, objUseContainer.anchoredPosition.y)).SetEase(Ease.OutCubic);
+                objUseContainer.DOAnchorPosX(objUseMoveXEnd, objUseMoveTime).From(new Vector2(objUseMoveXStrt, objUseContainer.anchoredPosition.y)).SetEase(Ease.OutCubic);
                 objInteractText.text = interract.UseText;
             }
         }

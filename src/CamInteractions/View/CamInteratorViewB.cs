@@ -51,9 +51,9 @@ namespace CamInteractions.View
 
         private void Start()
         {
-            // Origins come from the text objects, but the tweens move the containers.
-            objNameYAnchorOrigin = objName.transform.GetComponent<RectTransform>().anchoredPosition.y;
-            objDesXAnchorOrigin = objDes.transform.GetComponent<RectTransform>().localPosition.x;
+            // Origins come from the containers the tweens move.
+            objNameYAnchorOrigin = objNameContainer.anchoredPosition.y;
+            objDesXAnchorOrigin = objDesContainer.localPosition.x;
 
             _camInteractor.OnEnter.Subscribe(OnEnterInteractor).AddTo(this);
             _camInteractor.OnExit.Subscribe(OnExitInteractor).AddTo(this);
