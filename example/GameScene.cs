@@ -321,8 +321,10 @@ namespace Example
             var cursor = Go("Cursor", _canvas, ui: true).Hidden();
             views.Add<CamInteratorView>().Set("objNameContainer", name.transform.parent).Set("objName", name).Set("objDesContainer", description.transform.parent)
                 .Set("objDes", description).Set("objUseContainer", use.transform.parent).Set("objInteractText", use).Set("cursor", cursor.transform)
-                .Set("img", Image("Fill", cursor.transform, 0));
+                .Set("img", Image("Fill", cursor.transform, 0)).Set("objNameMoveXStrt", -200f).Set("objNameMoveTime", 0.3f)
+                .Set("objDesMoveXStrt", -500f).Set("objUseMoveXStrt", -600f).Set("objUseMoveXEnd", -300f).Set("objUseMoveTime", 0.2f);
             var nameB = Panel("NamePanelB", "NameTextB");
+            nameB.transform.parent.localPosition = new Vector3(0, 40, 0);
             var descriptionB = Panel("DescPanelB", "DescTextB");
             var cursorB = Go("CursorB", _canvas, ui: true).Hidden();
             views.Add<CamInteratorViewB>().Set("objNameContainer", nameB.transform.parent).Set("objName", nameB).Set("objDesContainer", descriptionB.transform.parent)

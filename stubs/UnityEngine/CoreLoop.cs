@@ -42,18 +42,34 @@ namespace UnityEngine
             Time.unscaledTime += deltaTime;
             Time.frameCount++;
             SceneManager.ProcessPendingLoad();
-            OnEarlyUpdate?.Invoke();
+            Raise(OnEarlyUpdate);
             Lifecycle.RunStarts();
             Lifecycle.Broadcast("Update");
             Coroutines.Run(false);
-            OnUpdate?.Invoke();
+            Raise(OnUpdate);
             Lifecycle.Broadcast("LateUpdate");
             Coroutines.Run(true);
-            OnEndOfFrame?.Invoke();
+            Raise(OnEndOfFrame);
             foreach (var entry in _destroys.Where(d => d.Time <= Time.time).ToList())
             {
                 _destroys.Remove(entry);
                 Lifecycle.Destroy(entry.Target);
+            }
+        }
+
+        // As in Unity, an exception in one callback is logged and the frame goes on.
+        private static void Raise(Action callbacks)
+        {
+            foreach (var callback in callbacks?.GetInvocationList() ?? Array.Empty<Delegate>())
+            {
+                try
+                {
+                    ((Action)callback)();
+                }
+                catch (Exception e)
+                {
+                    Debug.LogException(e);
+                }
             }
         }
 
