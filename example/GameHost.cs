@@ -17,7 +17,7 @@ namespace Example
     {
         public const float FrameTime = 1f / 60f;
 
-        public GameHost(int seed = 1)
+        public GameHost(int seed = 9)
         {
             CultureInfo.CurrentCulture = CultureInfo.InvariantCulture;
             PlayerLoop.Reset();

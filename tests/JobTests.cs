@@ -54,12 +54,18 @@ public class JobTests
         Assert.True(player.position.y > start.y + 1);
         Run("wait 2");
         Assert.Equal(start.y, player.position.y, 2);
-        Assert.True(player.GetComponent<CharacterController>().isGrounded);
-        Run("key W down", "wait 0.5", "key W up", "wait 0.3");
+        Run("key W down", "wait 0.5");
+        Assert.InRange(Find("MainCamera").localEulerAngles.x, 1f, 4f);
+        Run("key W up", "wait 0.3");
         Assert.True(player.position.z > start.z + 1);
         Assert.Contains("[sound] step1", play.Printed);
         Run("move 100 0");
         Assert.Equal(10f, Find("CamPivot").localEulerAngles.y, 1);
+        var controller = player.GetComponent<CharacterController>();
+        Run("key LeftCtrl down", "wait 0.5");
+        Assert.Equal(1f, controller.height, 2);
+        Run("key LeftCtrl up", "wait 0.5");
+        Assert.Equal(2f, controller.height, 2);
     }
 
     [Fact]
