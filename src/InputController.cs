@@ -52,11 +52,6 @@ public class InputController
     {
         var keyboard = Keyboard.current;
         var mouse = Mouse.current;
-        if (keyboard == null || mouse == null)
-        {
-            return;
-        }
-
         var delta = mouse.delta.ReadValue();
         if (_isGameControl)
         {

@@ -52,11 +52,6 @@ public class PostSystem
 
     public bool IsCanStackOnSlot(Meme meme, int x, int y, RotationDir rotation)
     {
-        if (meme == null)
-        {
-            return false;
-        }
-
         var hasCell = false;
         foreach (var cell in GetCells(meme, x, y, rotation))
         {

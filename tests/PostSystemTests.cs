@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using System.Linq;
+using Example;
 using UniRx;
 using UnityEngine;
 using Xunit;
@@ -9,27 +10,10 @@ public class PostSystemTests
 {
     private static readonly bool[,] LShape = { { true, true }, { true, false } }; // cells (0,0) (0,1) (1,0)
 
-    private static T Set<T>(T target, string property, object value)
-    {
-        for (var type = target.GetType(); type != null; type = type.BaseType)
-        {
-            var field = type.GetField($"<{property}>k__BackingField",
-                System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic);
-            if (field != null)
-            {
-                field.SetValue(target, value);
-                return target;
-            }
-        }
-        throw new System.MissingFieldException(property);
-    }
-
     private static Meme NewMeme(bool[,] pattern, MemeTypes types = MemeTypes.Old, float cost = 1)
     {
         var meme = ScriptableObject.CreateInstance<Meme>();
-        Set(meme, nameof(Meme.Pattern), pattern);
-        Set(meme, nameof(Meme.MemeTypes), types);
-        return Set(meme, nameof(Meme.Cost), cost);
+        return meme.Set(nameof(Meme.Pattern), pattern).Set(nameof(Meme.MemeTypes), types).Set(nameof(Meme.Cost), cost);
     }
 
     private static PostSystem NewSystem(Meme[] memes, float[] weights, BasePatternData pattern = null, float patternCoef = 0)
