@@ -31,17 +31,10 @@ namespace DG.Tweening
 
         public static Tweener DOLocalRotate(this Transform t, Vector3 to, float duration, RotateMode mode = RotateMode.Fast)
         {
-            if (mode >= RotateMode.WorldAxisAdd)
-            {
-                // Adds the euler turn to the rotation the tween starts from, about local or parent axes.
-                var q = Quaternion.identity;
-                return V3(t, () => { q = t.localRotation; return Vector3.zero; },
-                    v => t.localRotation = mode == RotateMode.LocalAxisAdd ? q * Quaternion.Euler(v) : Quaternion.Euler(v) * q, to, duration);
-            }
             Tweener tw = null;
-            // Fast takes the shortest way on each euler axis; FastBeyond360 and relative turns go the full way.
+            // Fast takes the shortest way on each euler axis; relative turns go the full way.
             tw = To(t, () => t.localEulerAngles, v => t.localRotation = Quaternion.Euler(v), to, duration,
-                (a, b, p) => a + (mode == RotateMode.Fast && !tw.Relative ? Shortest(b - a) : b - a) * p, (a, b) => a + b);
+                (a, b, p) => a + (!tw.Relative ? Shortest(b - a) : b - a) * p, (a, b) => a + b);
             return tw;
         }
 

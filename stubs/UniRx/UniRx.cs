@@ -59,29 +59,24 @@ namespace UniRx
 
     public class IntReactiveProperty : ReactiveProperty<int>
     {
-        public IntReactiveProperty() { }
         public IntReactiveProperty(int initialValue) : base(initialValue) { }
     }
 
     public readonly struct DictionaryReplaceEvent<TKey, TValue>
     {
-        public DictionaryReplaceEvent(TKey key, TValue oldValue, TValue newValue)
+        public DictionaryReplaceEvent(TKey key, TValue newValue)
         {
             Key = key;
-            OldValue = oldValue;
             NewValue = newValue;
         }
 
         public TKey Key { get; }
-        public TValue OldValue { get; }
         public TValue NewValue { get; }
     }
 
     public interface IReadOnlyReactiveDictionary<TKey, TValue> : IEnumerable<KeyValuePair<TKey, TValue>>
     {
-        int Count { get; }
         TValue this[TKey key] { get; }
-        bool ContainsKey(TKey key);
         bool TryGetValue(TKey key, out TValue value);
         IObservable<DictionaryReplaceEvent<TKey, TValue>> ObserveReplace();
     }
@@ -100,11 +95,11 @@ namespace UniRx
             get => base[key];
             set
             {
-                var replaced = TryGetValue(key, out var old);
+                var replaced = ContainsKey(key);
                 base[key] = value;
                 if (replaced)
                 {
-                    _replace.OnNext(new DictionaryReplaceEvent<TKey, TValue>(key, old, value));
+                    _replace.OnNext(new DictionaryReplaceEvent<TKey, TValue>(key, value));
                 }
             }
         }

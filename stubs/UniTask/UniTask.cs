@@ -19,10 +19,6 @@ namespace Cysharp.Threading.Tasks
         public ConfiguredTaskAwaitable.ConfiguredTaskAwaiter GetAwaiter() =>
             (_task ?? Task.CompletedTask).ConfigureAwait(false).GetAwaiter();
 
-        public void Forget() => Observe(this);
-
-        private static async UniTaskVoid Observe(UniTask task) => await task;
-
         internal static void Report(Exception e)
         {
             if (e is not OperationCanceledException)

@@ -9,14 +9,7 @@ namespace UnityEngine
         public int fullPathHash { get; internal set; }
         public int shortNameHash { get; internal set; }
         public float normalizedTime { get; internal set; }
-        public float length { get; internal set; }
         public bool loop { get; internal set; }
-
-        public bool IsName(string name)
-        {
-            var h = Animator.StringToHash(name);
-            return h == fullPathHash || h == shortNameHash;
-        }
     }
 
     // One layer, no transitions: triggers jump to the state of the same name, time runs on Time.deltaTime.
@@ -25,7 +18,6 @@ namespace UnityEngine
         private sealed record State(string Name, float Length, bool Loop, string Next);
 
         private readonly List<State> _states = new();
-        private readonly Dictionary<int, bool> _bools = new();
         private State _current;
         private float _time;
 
@@ -54,8 +46,7 @@ namespace UnityEngine
             if (state != null) Enter(state);
         }
 
-        public void SetBool(int id, bool value) => _bools[id] = value;
-        public bool GetBool(int id) => _bools.TryGetValue(id, out var v) && v;
+        public void SetBool(int id, bool value) { }
         public bool IsInTransition(int layerIndex) => false;
         public AnimatorStateInfo GetNextAnimatorStateInfo(int layerIndex) => default;
 
@@ -64,7 +55,6 @@ namespace UnityEngine
             fullPathHash = StringToHash("Base Layer." + _current.Name),
             shortNameHash = StringToHash(_current.Name),
             normalizedTime = Normalized,
-            length = _current.Length,
             loop = _current.Loop
         };
 

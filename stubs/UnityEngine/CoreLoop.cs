@@ -103,7 +103,6 @@ namespace UnityEngine
         public static float unscaledDeltaTime { get; internal set; }
         public static float time { get; internal set; }
         public static float unscaledTime { get; internal set; }
-        public static float realtimeSinceStartup => unscaledTime;
         public static int frameCount { get; internal set; }
         public static float timeScale { get; set; } = 1f;
         public static float fixedDeltaTime { get; set; } = 0.02f;
@@ -120,8 +119,6 @@ namespace UnityEngine
         }
 
         public static void Log(object message, Object context = null) => Write(message?.ToString() ?? "Null");
-
-        public static void LogWarning(object message, Object context = null) => Write($"[warning] {message}");
 
         public static void LogError(object message, Object context = null) => Write($"[error] {message}");
 

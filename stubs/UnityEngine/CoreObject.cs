@@ -44,14 +44,6 @@ namespace UnityEngine
             }
         }
 
-        public static void DestroyImmediate(Object obj)
-        {
-            if (obj)
-            {
-                Lifecycle.Destroy(obj);
-            }
-        }
-
         public static void DontDestroyOnLoad(Object target)
         {
             var go = target as GameObject ?? (target as Component)?.gameObject;
@@ -60,8 +52,6 @@ namespace UnityEngine
         }
 
         public static T Instantiate<T>(T original) where T : Object => Cloner.Clone(original, null, null, null);
-
-        public static T Instantiate<T>(T original, Transform parent) where T : Object => Cloner.Clone(original, null, null, parent);
 
         public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object
             => Cloner.Clone(original, position, rotation, null);
@@ -77,13 +67,8 @@ namespace UnityEngine
         private bool _activeSelf = true;
 
         public int layer;
-        public string tag = "Untagged";
 
         public Transform transform { get; private set; }
-
-        public GameObject() : this("New Game Object")
-        {
-        }
 
         public GameObject(string name, params Type[] components)
         {
@@ -253,19 +238,11 @@ namespace UnityEngine
             set => _gameObject.name = value;
         }
 
-        public string tag => _gameObject.tag;
-
-        public Component GetComponent(Type type) => _gameObject.GetComponent(type);
-
         public T GetComponent<T>() => _gameObject.GetComponent<T>();
 
         public bool TryGetComponent<T>(out T component) => _gameObject.TryGetComponent(out component);
 
-        public T[] GetComponents<T>() => _gameObject.GetComponents<T>();
-
         public T GetComponentInChildren<T>(bool includeInactive = false) => _gameObject.GetComponentInChildren<T>(includeInactive);
-
-        public T[] GetComponentsInChildren<T>(bool includeInactive = false) => _gameObject.GetComponentsInChildren<T>(includeInactive);
     }
 
     public class Behaviour : Component
@@ -308,8 +285,6 @@ namespace UnityEngine
         public Coroutine StartCoroutine(IEnumerator routine) => Coroutines.Start(this, routine);
 
         public void StopCoroutine(Coroutine routine) => Coroutines.Stop(routine);
-
-        public void StopAllCoroutines() => Coroutines.StopAll(this);
 
         public static void print(object message) => Debug.Log(message);
     }

@@ -37,11 +37,7 @@ namespace UnityEngine
             set => _localScale = value;
         }
 
-        public Vector3 localEulerAngles
-        {
-            get => _localRotation.eulerAngles;
-            set => _localRotation = Quaternion.Euler(value);
-        }
+        public Vector3 localEulerAngles => _localRotation.eulerAngles;
 
         public Vector3 position
         {
@@ -55,25 +51,13 @@ namespace UnityEngine
             set => _localRotation = _parent == null ? value : Quaternion.Inverse(_parent.rotation) * value;
         }
 
-        public Vector3 eulerAngles
-        {
-            get => rotation.eulerAngles;
-            set => rotation = Quaternion.Euler(value);
-        }
-
         public Vector3 lossyScale => _parent == null ? _localScale : Vector3.Scale(_parent.lossyScale, _localScale);
 
         public Vector3 forward => rotation * Vector3.forward;
 
         public Vector3 up => rotation * Vector3.up;
 
-        public Vector3 right => rotation * Vector3.right;
-
         public Transform root => _parent == null ? this : _parent.root;
-
-        public int childCount => _children.Count;
-
-        public Transform GetChild(int index) => _children[index];
 
         public IEnumerator GetEnumerator() => _children.ToArray().GetEnumerator();
 
@@ -88,10 +72,6 @@ namespace UnityEngine
             var local = Quaternion.Inverse(_localRotation) * ((_parent == null ? point : _parent.InverseTransformPoint(point)) - _localPosition);
             return new Vector3(Divide(local.x, _localScale.x), Divide(local.y, _localScale.y), Divide(local.z, _localScale.z));
         }
-
-        public Vector3 TransformDirection(Vector3 direction) => rotation * direction;
-
-        public Vector3 InverseTransformDirection(Vector3 direction) => Quaternion.Inverse(rotation) * direction;
 
         private static float Divide(float value, float by) => by == 0f ? 0f : value / by;
 
@@ -162,8 +142,6 @@ namespace UnityEngine
 
     public class RectTransform : Transform
     {
-        public Vector2 sizeDelta;
-
         public Vector2 anchoredPosition
         {
             get => new Vector2(localPosition.x, localPosition.y);

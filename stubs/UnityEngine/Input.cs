@@ -6,8 +6,7 @@ namespace UnityEngine.InputSystem
 {
     public enum Key
     {
-        None, Space, Enter, Tab, Escape, LeftShift, LeftCtrl,
-        A, B, C, D, E, F, G, H, I, J, K, L, M, N, O, P, Q, R, S, T, U, V, W, X, Y, Z
+        Space, Escape, LeftShift, LeftCtrl, A, D, E, Q, S, W
     }
 
     public class ButtonControl
@@ -43,9 +42,9 @@ namespace UnityEngine.InputSystem
 
     public class KeyControl : ButtonControl
     {
-        internal KeyControl(Key key) => keyCode = key;
-
-        public Key keyCode { get; }
+        internal KeyControl()
+        {
+        }
     }
 
     public class Vector2Control
@@ -65,7 +64,7 @@ namespace UnityEngine.InputSystem
         {
             get
             {
-                if (!_keys.TryGetValue(key, out var k)) _keys[key] = k = new KeyControl(key);
+                if (!_keys.TryGetValue(key, out var k)) _keys[key] = k = new KeyControl();
                 return k;
             }
         }
@@ -80,8 +79,6 @@ namespace UnityEngine.InputSystem
         public KeyControl leftShiftKey => this[Key.LeftShift];
         public KeyControl leftCtrlKey => this[Key.LeftCtrl];
         public KeyControl escapeKey => this[Key.Escape];
-        public KeyControl enterKey => this[Key.Enter];
-        public KeyControl tabKey => this[Key.Tab];
 
         internal IEnumerable<KeyControl> Keys => _keys.Values;
     }

@@ -4,7 +4,7 @@ using System.Collections.Generic;
 
 namespace UnityEngine
 {
-    public enum QueryTriggerInteraction { UseGlobal, Ignore, Collide }
+    public enum QueryTriggerInteraction { UseGlobal, Ignore }
 
     [Flags]
     public enum CollisionFlags { None = 0, Sides = 1, Above = 2, Below = 4 }
@@ -19,10 +19,7 @@ namespace UnityEngine
     public struct RaycastHit
     {
         public Collider collider { get; internal set; }
-        public Vector3 point { get; internal set; }
         public Vector3 normal { get; internal set; }
-        public float distance { get; internal set; }
-        public Transform transform => collider == null ? null : collider.transform;
     }
 
     public static class Physics
@@ -40,7 +37,7 @@ namespace UnityEngine
                 if (c.Intersect(ray.origin, dir, out var t, out var n) && t <= maxDistance)
                 {
                     maxDistance = t;
-                    hitInfo = new RaycastHit { collider = c, point = ray.origin + dir * t, normal = n, distance = t };
+                    hitInfo = new RaycastHit { collider = c, normal = n };
                     found = true;
                 }
             }
@@ -71,14 +68,6 @@ namespace UnityEngine
 
         public bool enabled { get; set; } = true;
         public bool isTrigger { get; set; }
-        public Bounds bounds
-        {
-            get
-            {
-                GetBox(out var c, out var h, out var r);
-                return new Bounds(c, Extents(h, r) * 2);
-            }
-        }
 
         // The collider as an oriented box: world centre, half size, rotation.
         internal abstract void GetBox(out Vector3 center, out Vector3 half, out Quaternion rotation);
@@ -181,7 +170,6 @@ namespace UnityEngine
         public Vector3 center { get; set; }
         public bool isGrounded { get; private set; }
         public Vector3 velocity { get; private set; }
-        public CollisionFlags collisionFlags { get; private set; }
 
         internal override void GetBox(out Vector3 c, out Vector3 half, out Quaternion rotation)
         {
@@ -231,7 +219,7 @@ namespace UnityEngine
             transform.position += delta;
             isGrounded = (flags & CollisionFlags.Below) != 0;
             velocity = Time.deltaTime > 0 ? delta / Time.deltaTime : Vector3.zero;
-            return collisionFlags = flags;
+            return flags;
         }
     }
 }

@@ -1,4 +1,4 @@
-// Stand-in for Unity rendering: renderers, materials with float properties, shaders, particle systems (state only).
+// Stand-in for Unity rendering: renderers, materials with float properties, shaders, particle systems (no state).
 using System.Collections.Generic;
 
 namespace UnityEngine
@@ -20,40 +20,24 @@ namespace UnityEngine
     {
         private readonly Dictionary<int, float> _floats = new();
 
-        public Material(Shader shader) => this.shader = shader;
-
-        public Material(Material source)
+        public Material(Shader shader)
         {
-            shader = source.shader;
-            color = source.color;
-            name = source.name;
-            _floats = new Dictionary<int, float>(source._floats);
         }
 
-        public Shader shader { get; set; }
-        public Color color { get; set; } = Color.white;
-
         public void SetFloat(int nameID, float value) => _floats[nameID] = value;
-        public void SetFloat(string name, float value) => SetFloat(Shader.PropertyToID(name), value);
         public float GetFloat(int nameID) => _floats.TryGetValue(nameID, out var v) ? v : 0;
-        public float GetFloat(string name) => GetFloat(Shader.PropertyToID(name));
     }
 
     public class Renderer : Component
     {
         private Material[] _materials = new Material[0];
 
-        public bool enabled { get; set; } = true;
         public Material material
         {
             get => _materials.Length > 0 ? _materials[0] : null;
             set => _materials = new[] { value };
         }
-        public Material[] materials
-        {
-            get => (Material[])_materials.Clone();
-            set => _materials = (Material[])value.Clone();
-        }
+        public Material[] materials => (Material[])_materials.Clone();
         public Bounds bounds
         {
             get
@@ -74,19 +58,12 @@ namespace UnityEngine
 
     public class ParticleSystem : Component
     {
-        public bool isPlaying { get; private set; }
-
-        public void Play(bool withChildren = true) => Set(withChildren, true);
-
-        public void Stop(bool withChildren = true, ParticleSystemStopBehavior stopBehavior = ParticleSystemStopBehavior.StopEmitting) =>
-            Set(withChildren, false);
-
-        private void Set(bool withChildren, bool playing)
+        public void Play(bool withChildren = true)
         {
-            foreach (var p in withChildren ? GetComponentsInChildren<ParticleSystem>(true) : new[] { this })
-            {
-                p.isPlaying = playing;
-            }
+        }
+
+        public void Stop(bool withChildren = true, ParticleSystemStopBehavior stopBehavior = ParticleSystemStopBehavior.StopEmitting)
+        {
         }
     }
 }

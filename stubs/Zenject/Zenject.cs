@@ -45,9 +45,7 @@ namespace Zenject
             | BindingFlags.DeclaredOnly;
         private readonly List<Binder> _bindings = new();
         private readonly HashSet<object> _injected = new(ReferenceEqualityComparer.Instance);
-        private readonly Scene? _scene;
-
-        public DiContainer() { }
+        private readonly Scene _scene;
 
         internal DiContainer(Scene scene)
         {
@@ -86,11 +84,6 @@ namespace Zenject
         public object Resolve(Type type)
         {
             return Resolve(type, null, "Resolve");
-        }
-
-        public T Instantiate<T>(params object[] extraArgs)
-        {
-            return (T)Instantiate(typeof(T), extraArgs);
         }
 
         public object Instantiate(Type type, params object[] extraArgs)
@@ -238,11 +231,7 @@ namespace Zenject
 
         private Component FindInScene(Type type)
         {
-            if (_scene == null)
-            {
-                throw new ZenjectException($"FromComponentInHierarchy for {type.Name} needs a SceneContext");
-            }
-            return _scene.Value.GetRootGameObjects()
+            return _scene.GetRootGameObjects()
                 .SelectMany(g => g.GetComponentsInChildren<Component>(true))
                 .FirstOrDefault(type.IsInstanceOfType);
         }
