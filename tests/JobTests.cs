@@ -140,7 +140,9 @@ public class JobTests
         Drag("MemeSlot0", "MoneyButton");
         Assert.Contains("[sound] lid_close", play.Printed);
         Drag("MemeSlot0", "Cell_1_0", "E", "E");
-        Drag("MemeSlot1", "Cell_0_0");
+        Run("aim MemeSlot1", "lmb down", "aim Cell_0_0", "wait 0.2");
+        Assert.Contains(GameHost.Find<MeshRenderer>(), piece => piece.material.name == "Failure");
+        Run("lmb up", "wait 1");
         Drag("MemeSlot2", "Cell_2_0");
         Assert.Equal("Van", post.Memes[0, 0].MemeName);
         Assert.Equal("Van", post.Memes[1, 0].MemeName);
