@@ -82,7 +82,7 @@ namespace Example
             round.Set("attemptsIndicators", Enumerable.Range(0, 3).Select(i => Image($"Attempt{i}", round.transform)).ToList())
                 .Set("attemptsMonologuesBank", new List<List<Monologue>> { new(), new() { warning }, new() { lastWarning } })
                 .Set("indicatorFadeTime", 0.2f);
-            round.Set<RoundSystem>("onMogged", Event(() => lose.SetActive(true))).Set("onWin", Event(() => win.SetActive(true)));
+            round.Set("onMogged", Event(() => lose.SetActive(true))).Set("onWin", Event(() => win.SetActive(true)));
             Go("Fan", null, new Vector3(1.5f, 2.5f, 3)).Add<RotateAboutAxis>().Set("duration", 2f).Set("axis", Vector3.up);
         }
 

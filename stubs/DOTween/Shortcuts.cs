@@ -7,14 +7,38 @@ namespace DG.Tweening
 {
     public static class TweenSettingsExtensions
     {
-        public static T SetEase<T>(this T t, Ease ease) where T : Tween { t.Ease = ease; return t; }
-        public static T SetLoops<T>(this T t, int loops) where T : Tween { t.Loops = loops < 0 ? -1 : Math.Max(1, loops); return t; }
-        public static T SetRelative<T>(this T t, bool isRelative = true) where T : Tween { t.Relative = isRelative; return t; }
-        public static T SetUpdate<T>(this T t, bool isIndependentUpdate) where T : Tween { t.Unscaled = isIndependentUpdate; return t; }
-        public static T SetDelay<T>(this T t, float delay) where T : Tween { t.Delay = Math.Max(0, delay); return t; }
+        public static T SetEase<T>(this T t, Ease ease) where T : Tween
+        {
+            t.Ease = ease;
+            return t;
+        }
+        public static T SetLoops<T>(this T t, int loops) where T : Tween
+        {
+            t.Loops = loops < 0 ? -1 : Math.Max(1, loops);
+            return t;
+        }
+        public static T SetRelative<T>(this T t, bool isRelative = true) where T : Tween
+        {
+            t.Relative = isRelative;
+            return t;
+        }
+        public static T SetUpdate<T>(this T t, bool isIndependentUpdate) where T : Tween
+        {
+            t.Unscaled = isIndependentUpdate;
+            return t;
+        }
+        public static T SetDelay<T>(this T t, float delay) where T : Tween
+        {
+            t.Delay = Math.Max(0, delay);
+            return t;
+        }
 
         // Sets the start value (and the target) now, instead of reading it when the tween starts.
-        public static Tweener From(this Tweener t, Vector2 fromValue) { t.SetFrom(fromValue); return t; }
+        public static Tweener From(this Tweener t, Vector2 fromValue)
+        {
+            t.SetFrom(fromValue);
+            return t;
+        }
     }
 
     public static class ShortcutExtensions

@@ -13,7 +13,12 @@ namespace UnityEngine
         public static float Min(float a, float b) => a < b ? a : b;
         public static int Min(int a, int b) => a < b ? a : b;
         public static float Max(float a, float b) => a > b ? a : b;
-        public static float Min(params float[] v) { var m = v.Length > 0 ? v[0] : 0; foreach (var f in v) m = Min(m, f); return m; }
+        public static float Min(params float[] v)
+        {
+            var m = v.Length > 0 ? v[0] : 0;
+            foreach (var f in v) m = Min(m, f);
+            return m;
+        }
         public static float Clamp(float v, float min, float max) => v < min ? min : v > max ? max : v;
         public static float Clamp01(float v) => Clamp(v, 0f, 1f);
         public static float Lerp(float a, float b, float t) => a + (b - a) * Clamp01(t);
@@ -35,7 +40,11 @@ namespace UnityEngine
     {
         public float x, y;
 
-        public Vector2(float x, float y) { this.x = x; this.y = y; }
+        public Vector2(float x, float y)
+        {
+            this.x = x;
+            this.y = y;
+        }
 
         public static Vector2 zero => new Vector2(0, 0);
         public float sqrMagnitude => x * x + y * y;
@@ -70,7 +79,11 @@ namespace UnityEngine
     {
         public int x, y;
 
-        public Vector2Int(int x, int y) { this.x = x; this.y = y; }
+        public Vector2Int(int x, int y)
+        {
+            this.x = x;
+            this.y = y;
+        }
 
         public static bool operator ==(Vector2Int a, Vector2Int b) => a.x == b.x && a.y == b.y;
         public static bool operator !=(Vector2Int a, Vector2Int b) => !(a == b);
@@ -84,7 +97,12 @@ namespace UnityEngine
     {
         public float x, y, z;
 
-        public Vector3(float x, float y, float z = 0f) { this.x = x; this.y = y; this.z = z; }
+        public Vector3(float x, float y, float z = 0f)
+        {
+            this.x = x;
+            this.y = y;
+            this.z = z;
+        }
 
         public static Vector3 zero => new Vector3(0, 0, 0);
         public static Vector3 one => new Vector3(1, 1, 1);
@@ -135,7 +153,13 @@ namespace UnityEngine
     {
         public float x, y, z, w;
 
-        public Quaternion(float x, float y, float z, float w) { this.x = x; this.y = y; this.z = z; this.w = w; }
+        public Quaternion(float x, float y, float z, float w)
+        {
+            this.x = x;
+            this.y = y;
+            this.z = z;
+            this.w = w;
+        }
 
         public static Quaternion identity => new Quaternion(0, 0, 0, 1);
 
@@ -254,7 +278,13 @@ namespace UnityEngine
     {
         public float r, g, b, a;
 
-        public Color(float r, float g, float b, float a = 1f) { this.r = r; this.g = g; this.b = b; this.a = a; }
+        public Color(float r, float g, float b, float a = 1f)
+        {
+            this.r = r;
+            this.g = g;
+            this.b = b;
+            this.a = a;
+        }
 
         public static Color white => new Color(1, 1, 1);
         public static Color red => new Color(1, 0, 0);
@@ -311,22 +341,38 @@ namespace UnityEngine
     {
         Vector3 _center, _extents;
 
-        public Bounds(Vector3 center, Vector3 size) { _center = center; _extents = size * 0.5f; }
+        public Bounds(Vector3 center, Vector3 size)
+        {
+            _center = center;
+            _extents = size * 0.5f;
+        }
 
         public Vector3 size => _extents * 2f;
         public Vector3 min => _center - _extents;
         public Vector3 max => _center + _extents;
 
-        public void SetMinMax(Vector3 min, Vector3 max) { _extents = (max - min) * 0.5f; _center = min + _extents; }
+        public void SetMinMax(Vector3 min, Vector3 max)
+        {
+            _extents = (max - min) * 0.5f;
+            _center = min + _extents;
+        }
         public void Encapsulate(Vector3 p) => SetMinMax(Vector3.Min(min, p), Vector3.Max(max, p));
-        public void Encapsulate(Bounds b) { Encapsulate(b.min); Encapsulate(b.max); }
+        public void Encapsulate(Bounds b)
+        {
+            Encapsulate(b.min);
+            Encapsulate(b.max);
+        }
     }
 
     public struct Ray
     {
         Vector3 _origin, _direction;
 
-        public Ray(Vector3 origin, Vector3 direction) { _origin = origin; _direction = direction.normalized; }
+        public Ray(Vector3 origin, Vector3 direction)
+        {
+            _origin = origin;
+            _direction = direction.normalized;
+        }
 
         public Vector3 origin => _origin;
         public Vector3 direction { get => _direction; set => _direction = value.normalized; }

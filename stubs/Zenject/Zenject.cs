@@ -29,14 +29,39 @@ namespace Zenject
         internal bool Single, Lazy = true, HasInstance, FromHierarchy, Building;
         internal object Cached;
 
-        public Binder AsSingle() { Single = true; return this; }
-        public Binder FromInstance(object instance) { Instance = instance; HasInstance = true; return this; }
-        public Binder FromComponentInHierarchy() { FromHierarchy = true; return this; }
-        public Binder WithArguments(params object[] args) { Args = args; return this; }
+        public Binder AsSingle()
+        {
+            Single = true;
+            return this;
+        }
+        public Binder FromInstance(object instance)
+        {
+            Instance = instance;
+            HasInstance = true;
+            return this;
+        }
+        public Binder FromComponentInHierarchy()
+        {
+            FromHierarchy = true;
+            return this;
+        }
+        public Binder WithArguments(params object[] args)
+        {
+            Args = args;
+            return this;
+        }
         // Keeps a lone array argument (TemplateData[]) whole instead of spreading it as the params array.
         public Binder WithArguments<T>(T arg) { return WithArguments(new object[] { arg }); }
-        public Binder WithId(object id) { Id = id; return this; }
-        public Binder NonLazy() { Lazy = false; return this; }
+        public Binder WithId(object id)
+        {
+            Id = id;
+            return this;
+        }
+        public Binder NonLazy()
+        {
+            Lazy = false;
+            return this;
+        }
     }
 
     public class DiContainer
