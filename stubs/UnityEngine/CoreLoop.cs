@@ -225,6 +225,24 @@ namespace UnityEngine
             }
         }
 
+        // Runs the messages when a change of parent, scene or active flag switched the object on or off.
+        internal static void Refresh(GameObject go, bool wasActive)
+        {
+            if (wasActive == go.activeInHierarchy || go._scene.Loading)
+            {
+                return;
+            }
+
+            if (wasActive)
+            {
+                DeactivateTree(go);
+            }
+            else
+            {
+                ActivateTree(go);
+            }
+        }
+
         internal static void ActivateTree(GameObject root) => ActivateAll(root.Tree().Where(go => go.activeInHierarchy).SelectMany(go => go._components).ToList());
 
         internal static void ActivateAll(List<Component> components)

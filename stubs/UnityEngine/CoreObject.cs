@@ -101,17 +101,7 @@ namespace UnityEngine
 
             var was = activeInHierarchy;
             _activeSelf = value;
-            if (was != activeInHierarchy && !_scene.Loading)
-            {
-                if (value)
-                {
-                    Lifecycle.ActivateTree(this);
-                }
-                else
-                {
-                    Lifecycle.DeactivateTree(this);
-                }
-            }
+            Lifecycle.Refresh(this, was);
         }
 
         public T AddComponent<T>() where T : Component => (T)AddComponent(typeof(T));
@@ -126,11 +116,6 @@ namespace UnityEngine
                 }
             }
 
-            if (typeof(Transform).IsAssignableFrom(type))
-            {
-                return type == typeof(RectTransform) && transform is not RectTransform ? ReplaceTransform() : transform;
-            }
-
             var component = (Component)Activator.CreateInstance(type, true);
             component._gameObject = this;
             _components.Add(component);
@@ -140,20 +125,6 @@ namespace UnityEngine
             }
 
             return component;
-        }
-
-        private RectTransform ReplaceTransform()
-        {
-            var old = transform;
-            var rect = new RectTransform { _gameObject = this, _parent = old._parent };
-            rect.CopyLocal(old);
-            rect._children.AddRange(old._children);
-            rect._children.ForEach(c => c._parent = rect);
-            old._parent?._children.Insert(old._parent._children.IndexOf(old), rect);
-            old._parent?._children.Remove(old);
-            _components[_components.IndexOf(old)] = rect;
-            transform = rect;
-            return rect;
         }
 
         public Component GetComponent(Type type) => _components.FirstOrDefault(c => !c._destroyed && type.IsInstanceOfType(c));
@@ -217,10 +188,7 @@ namespace UnityEngine
                 go._scene = scene;
             }
 
-            if (!was && activeInHierarchy && !scene.Loading)
-            {
-                Lifecycle.ActivateTree(this);
-            }
+            Lifecycle.Refresh(this, was);
         }
     }
 

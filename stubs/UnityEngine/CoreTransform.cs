@@ -126,17 +126,7 @@ namespace UnityEngine
                 _localScale = new Vector3(Divide(worldScale.x, parentScale.x), Divide(worldScale.y, parentScale.y), Divide(worldScale.z, parentScale.z));
             }
 
-            if (wasActive != go.activeInHierarchy && !scene.Loading)
-            {
-                if (wasActive)
-                {
-                    Lifecycle.DeactivateTree(go);
-                }
-                else
-                {
-                    Lifecycle.ActivateTree(go);
-                }
-            }
+            Lifecycle.Refresh(go, wasActive);
         }
     }
 
