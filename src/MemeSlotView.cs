@@ -305,7 +305,7 @@ public class MemeSlotView : MonoBehaviour, IHoldHander,
 
     void IEnterExitHandler.OnEnter()
     {
-        if (_slot != null)
+        if (_slot != null && _slot.GetCurrentMeme() != null)
         {
             _onHoverEnter.OnNext(_slot.GetCurrentMeme());
         }

@@ -144,6 +144,11 @@ public class JobTests
         Assert.Contains(GameHost.Find<MeshRenderer>(), piece => piece.material.name == "Failure");
         Run("lmb up", "wait 1");
         Drag("MemeSlot2", "Cell_2_0");
+        Run("aim MemeSlot2", "wait 0.3");
+        Assert.False(Find("MemeInfoPanel").gameObject.activeSelf);
+        Run("aim MemeSlot1", "wait 0.3");
+        Assert.Equal("Skibidi", Text("InfoName"));
+        Assert.DoesNotContain(play.Printed, line => line.StartsWith("[exception]"));
         Assert.Equal("Van", post.Memes[0, 0].MemeName);
         Assert.Equal("Van", post.Memes[1, 0].MemeName);
         Assert.Equal("Trollface", post.Memes[2, 0].MemeName);
