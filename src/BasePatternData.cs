@@ -79,9 +79,7 @@ public abstract class BasePatternData : SerializedScriptableObject
         {
             for (var yStart = 0; yStart <= boardHeight - patternHeight; yStart++)
             {
-                // The first set mask cell is tested first as a cheap reject before the full check.
-                if (memes[xStart + firstX, yStart + firstY] == null ||
-                    !MatchesAt(memes, sourceMask, xStart, yStart))
+                if (!MatchesAt(memes, sourceMask, xStart, yStart))
                 {
                     continue;
                 }

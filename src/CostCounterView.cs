@@ -64,9 +64,9 @@ public class CostCounterView : MonoBehaviour
         // pointScale maps cost onto 0..1, e.g. a scale of 0.01 and a cost of 50 give t = 0.5,
         // halfway between the min and max punch.
         float t = Mathf.Clamp01(pointScale * cost);
-        // Random.Range with ints excludes the max, so this multiplier is only -1 or 0 and the
-        // rotation punch is either flipped or dropped.
-        Vector3 vec1 = Vector3.Lerp(minRotPunch, rotPunch, t) * UnityEngine.Random.Range(-1, 1);
+        // Random.Range with ints excludes the max, so this multiplier is -1 or 1: the rotation
+        // punch goes either way.
+        Vector3 vec1 = Vector3.Lerp(minRotPunch, rotPunch, t) * (UnityEngine.Random.Range(0, 2) * 2 - 1);
         Vector3 vec2 = Vector3.Lerp(minScalePunch, scalePunch, t);
         
             _sequence = DOTween.Sequence()

@@ -49,23 +49,26 @@ public class Fader : MonoBehaviour
     {
         // Runs on unscaled time, so it finishes even when Time.timeScale is 0.
         twn = mat.DOFloat(minValue, _prop, duration).SetEase(Ease.InQuad).SetUpdate(true);
-        StartCoroutine(WaitFadeInOut(callBack));
+        StartCoroutine(WaitFadeInOut(twn, callBack));
     }
 
     public void FadeOut(Action callBack)
     {
         twn = mat.DOFloat(maxValue, _prop, duration).SetEase(Ease.OutQuad);
-        StartCoroutine(WaitFadeInOut(callBack));
+        StartCoroutine(WaitFadeInOut(twn, callBack));
     }
     
     /// <summary>
-    /// Checks each frame until the tween completes. It clears twn before the callback, so a
-    /// callback can start another fade.
+    /// Checks each frame until its own tween completes. It clears twn before the callback, unless a
+    /// later fade replaced it, so a callback can start another fade.
     /// </summary>
-    IEnumerator WaitFadeInOut(Action callBack)
+    IEnumerator WaitFadeInOut(Tweener tween, Action callBack)
     {
-        yield return new WaitUntil(() => twn.AsyncWaitForCompletion().IsCompleted);
-        twn = null;
+        yield return new WaitUntil(() => tween.AsyncWaitForCompletion().IsCompleted);
+        if (twn == tween)
+        {
+            twn = null;
+        }
         callBack?.Invoke();
     }
 }

@@ -50,7 +50,8 @@ public class MemeSlotView : MonoBehaviour, IHoldHander,
     private RotationDir _rotationDir;
     
     private MemeSlot _slot;
-    private bool _isClose;
+    // Shut until the first deal, as after ClearMemesForSelect, so an empty slot takes no hold.
+    private bool _isClose = true;
     private bool _isWannaBeClosed;
     
     private Sequence seq;
@@ -229,7 +230,13 @@ public class MemeSlotView : MonoBehaviour, IHoldHander,
         seq = DOTween.Sequence();
 
         this._isWannaBeClosed = true;
-        this._isHold = false;
+        if (_isHold)
+        {
+            // A running hold ends as a release that places nothing: the preview goes and the lid
+            // closes.
+            DestroyObj();
+            OnUp();
+        }
         seq.AppendInterval(interval)
             .Append(animatedSlot.DOLocalRotate(startRotation, duration).SetEase(Ease.OutElastic))
             .AppendCallback(() =>

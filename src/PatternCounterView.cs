@@ -71,9 +71,9 @@ public class PatternCounterView : MonoBehaviour
                 seq.Kill();
             }
 
-            // Integer Random.Range yields only -1 or 0, so the rotation punch is flipped or
-            // suppressed.
-            Vector3 vec1 = Vector3.Lerp(minRotPunch, rotPunch, t) * UnityEngine.Random.Range(-1, 1);
+            // Integer Random.Range excludes the max, so this yields -1 or 1: the rotation punch goes
+            // either way.
+            Vector3 vec1 = Vector3.Lerp(minRotPunch, rotPunch, t) * (UnityEngine.Random.Range(0, 2) * 2 - 1);
             Vector3 vec2 = Vector3.Lerp(minScalePunch, scalePunch, t);
         
             seq = DOTween.Sequence()

@@ -14,11 +14,11 @@ public sealed class QuotaStatisticCollector : IDisposable {
             })
             .AddTo(_disposable);
 
-        // Skipping the current value keeps the starting quota from being counted; only later quota
-        // changes are counted.
-        quotaManager.CurrentQuota
+        // Each later stage is a met quota, even when the next quota equals the last; skipping the
+        // current value keeps the starting stage from being counted.
+        quotaManager.QuotaStages
             .SkipLatestValueOnSubscribe()
-            .Subscribe((quota) => {
+            .Subscribe((stage) => {
                 statisticRepository.statistic[StatisticKeys.QuotasCount]++;
             })
             .AddTo(_disposable);

@@ -47,6 +47,19 @@ public class EconomyTests
         Assert.Equal(new[] { 11f, 25f, 60f }, resets);
     }
 
+    [Fact]
+    public void EachMetQuotaIsCountedEvenWhenTheNextQuotaIsTheSame()
+    {
+        var quota = NewQuota(10, 10);
+        var stats = new StatisticRepository();
+        new QuotaStatisticCollector(stats, quota);
+
+        quota.PayQuota(4);
+        quota.PayQuota(6);
+
+        Assert.Equal(1, stats.statistic[StatisticKeys.QuotasCount]);
+    }
+
     [Theory]
     [InlineData(100, 21)]
     [InlineData(2.25f, 12)]

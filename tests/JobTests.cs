@@ -30,6 +30,13 @@ public class JobTests
         Assert.Equal("Game", SceneManager.GetActiveScene().name);
         Assert.Contains("[sound] click", play.Printed);
         Assert.True(Screen.fullScreen);
+        var fades = new System.Collections.Generic.List<string>();
+        Fader.Instance.FadeIn(() => fades.Add("in"));
+        Run("wait 0.2");
+        Fader.Instance.FadeOut(() => fades.Add("out"));
+        Run("wait 1");
+        Assert.Equal(new[] { "in", "out" }, fades);
+        Assert.DoesNotContain(play.Printed, line => line.StartsWith("[exception]"));
     }
 
     [Fact]
@@ -134,7 +141,13 @@ public class JobTests
         Run("key Escape down", "key Escape up", "aim MoneyButton", "wait 0.1");
         Assert.False(Find("EscHint").gameObject.activeSelf);
         Assert.Equal("Деньгодаватель", Text("NameText"));
-        StartRound("SelectorMedium");
+        Use("PcDesk", 0.7f);
+        Click("StartButton");
+        Run("wait 0.5");
+        Click("SelectorMedium");
+        // An empty slot held while the template arrives takes no hold.
+        Run("aim MemeSlot0", "lmb down", "wait 0.5", "aim Cell_1_1", "wait 2.5", "lmb up");
+        Assert.DoesNotContain("[sound] lid_open", play.Printed);
         Assert.Equal(new[] { "2x2", "3x3", "4x3" }, GameHost.Find<TMPro.TMP_Text>().Where(t => t.name == "Size").Select(t => t.text));
         var post = Resolve<PostSystem>();
         Drag("MemeSlot0", "MoneyButton");

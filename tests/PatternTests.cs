@@ -46,6 +46,7 @@ public class PatternTests
     // Inner cells only, no meme on the edge.
     [InlineData(typeof(BorderPattern), "...|.O.|...", 1)]
     [InlineData(typeof(BorderPattern), "O..|.O.|...", 0)]
+    [InlineData(typeof(BorderPattern), "....|..O.|.OO.|....", 1)]
     // Exactly the inner cells and the four corners.
     [InlineData(typeof(BorderPatternCorners), "O.O|.O.|O.O", 1)]
     [InlineData(typeof(BorderPatternCorners), "OOO|.O.|O.O", 0)]
