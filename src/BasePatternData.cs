@@ -63,7 +63,7 @@ public abstract class BasePatternData : SerializedScriptableObject
         var sourceMask = GetPatternMask(boardWidth, boardHeight);
         var patternWidth = sourceMask.GetLength(0);
         var patternHeight = sourceMask.GetLength(1);
-        if (patternWidth == 0 || patternHeight == 0 || !TryGetFirstOccupiedCell(sourceMask, out var firstX, out var firstY))
+        if (patternWidth == 0 || patternHeight == 0 || !TryGetFirstOccupiedCell(sourceMask, out _, out _))
         {
             throw new System.InvalidOperationException($"{GetType().Name} must contain at least one occupied cell.");
         }
