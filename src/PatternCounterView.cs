@@ -55,7 +55,7 @@ public class PatternCounterView : MonoBehaviour
         {
             // The delay shrinks with each match, e.g. countToMaxSpeed of 4 makes the third match
             // (count 2) use t = 0.5, halfway from max to min time.
-            float t = Mathf.Clamp01((float)intCounter / (float)countToMaxSpeed);
+            float t = Mathf.Clamp01((float)intCounter / countToMaxSpeed);
             float currTime = Mathf.Lerp(maxTimeToShowPattern, minTimeToShowPattern, t);
             
             template.DrawPattern(match.xStart, match.yStart, match.patternMask, currTime);

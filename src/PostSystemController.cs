@@ -140,8 +140,7 @@ public class PostSystemController : MonoBehaviour
         camAnimator.SetTrigger(_seeTable);
         // The logical template is sized from the data before its view is spawned.
         _postSystem.CreateTemplate(tempData.size.x, tempData.size.y);
-        var tmpView = await tempCreator.CreateTemplate(tempData.templateViewPrefab, templateTarget);
-        _tempView = tmpView;
+        _tempView = await tempCreator.CreateTemplate(tempData.templateViewPrefab, templateTarget);
         _tempView.SetTemplate(_templateFactory.Create());
         _postSystem.RandomizeMemes();
         rotateTxt.SetActive(true);
