@@ -70,10 +70,10 @@ public class CamRotater : MonoBehaviour
     {
         if (isActive) 
         {
-            var punch = _playerController.CurrentDir * _config.walkRotateStrength;
+            var walkTilt = _playerController.CurrentDir * _config.walkRotateStrength;
             // Tilts toward the move direction and pitches by vertical speed clamped to ±1 degree,
             // turning at most walkRotateSpeed degrees per second.
-            _rotation = Quaternion.RotateTowards(_rotation, Quaternion.Euler(punch.y + Mathf.Clamp(_playerController.YAspect, -1f, 1f), 0f, -punch.x), _config.walkRotateSpeed * Time.deltaTime);
+            _rotation = Quaternion.RotateTowards(_rotation, Quaternion.Euler(walkTilt.y + Mathf.Clamp(_playerController.YAspect, -1f, 1f), 0f, -walkTilt.x), _config.walkRotateSpeed * Time.deltaTime);
             cam.localRotation = _rotation * Quaternion.Euler(_punchAspect, 0f, 0f);
         }
     }

@@ -66,11 +66,11 @@ public class CostCounterView : MonoBehaviour
         float t = Mathf.Clamp01(pointScale * cost);
         // Random.Range with ints excludes the max, so this multiplier is -1 or 1: the rotation
         // punch goes either way.
-        Vector3 vec1 = Vector3.Lerp(minRotPunch, rotPunch, t) * (UnityEngine.Random.Range(0, 2) * 2 - 1);
-        Vector3 vec2 = Vector3.Lerp(minScalePunch, scalePunch, t);
+        Vector3 punchRotation = Vector3.Lerp(minRotPunch, rotPunch, t) * (UnityEngine.Random.Range(0, 2) * 2 - 1);
+        Vector3 punchScale = Vector3.Lerp(minScalePunch, scalePunch, t);
         
             _sequence = DOTween.Sequence()
-                .Append(costFace.transform.DOPunchRotation(vec1, punchDuration, 10, 1))
-                .Join(costFace.transform.DOPunchScale(vec2, punchDuration, 10, 1));
+                .Append(costFace.transform.DOPunchRotation(punchRotation, punchDuration, 10, 1))
+                .Join(costFace.transform.DOPunchScale(punchScale, punchDuration, 10, 1));
     }
 }

@@ -73,12 +73,12 @@ public class PatternCounterView : MonoBehaviour
 
             // Integer Random.Range excludes the max, so this yields -1 or 1: the rotation punch goes
             // either way.
-            Vector3 vec1 = Vector3.Lerp(minRotPunch, rotPunch, t) * (UnityEngine.Random.Range(0, 2) * 2 - 1);
-            Vector3 vec2 = Vector3.Lerp(minScalePunch, scalePunch, t);
+            Vector3 punchRotation = Vector3.Lerp(minRotPunch, rotPunch, t) * (UnityEngine.Random.Range(0, 2) * 2 - 1);
+            Vector3 punchScale = Vector3.Lerp(minScalePunch, scalePunch, t);
         
             seq = DOTween.Sequence()
-                .Append(coefText.transform.DOPunchRotation(vec1, currTime, 10, 1))
-                .Join(coefText.transform.DOPunchScale(vec2, currTime, 10, 1));
+                .Append(coefText.transform.DOPunchRotation(punchRotation, currTime, 10, 1))
+                .Join(coefText.transform.DOPunchScale(punchScale, currTime, 10, 1));
                 
                 coefText.text = $"{System.Math.Round(counter, 2)}X";
                 

@@ -168,12 +168,12 @@ public class PlayerController : IDisposable
         if (_punchDir.sqrMagnitude > 0.001f && (_isBeenPunched || !IsGrounded))
         {
             _isBeenPunched = false;
-            var x = (-(_config.damping / _config.mass) * _punchDir.magnitude );
-            var dX = new Vector3(x * _punchDir.x, x * _punchDir.y, x * _punchDir.z);
+            var dragFactor = (-(_config.damping / _config.mass) * _punchDir.magnitude );
+            var dragAcceleration = new Vector3(dragFactor * _punchDir.x, dragFactor * _punchDir.y, dragFactor * _punchDir.z);
 
             // Uses fixedDeltaTime even though this runs in Update, so decay per frame does not
             // follow frame rate.
-            _punchDir += dX * Time.fixedDeltaTime;
+            _punchDir += dragAcceleration * Time.fixedDeltaTime;
         }
         else if (IsGrounded && _punchDir.sqrMagnitude > 0.001f) _punchDir = Vector3.zero;
 

@@ -39,13 +39,13 @@ public class SlotData : MonoBehaviour
             .AddTo(this);
     }
 
-    public void SetObjAsParent(DraggedMeme child, float zAxis, RotationDir _rotationDir)
+    public void SetObjAsParent(DraggedMeme child, float zAxis, RotationDir rotationDir)
     {
         child.transform.parent = transform;
         // The slot's base offset and the z angle come first, then the piece's own quarter turn,
         // -90 degrees per RotationDir step.
         child.SetRotation(Quaternion.Euler(baseAngleOffset + new Vector3(0,0,zAxis)) *
-                          Quaternion.Euler(0, 0, (int)_rotationDir * -90));
+                          Quaternion.Euler(0, 0, (int)rotationDir * -90));
     }
 
     public void ShowPatternOnSlot(float duration)

@@ -55,7 +55,7 @@ namespace CamInteractions
         public Subject<GameObject> OnEnter = new Subject<GameObject>();
         public Subject<GameObject> OnExit = new Subject<GameObject>();
 
-        private IInteract enter;
+        private IInteract _heldInteract;
         private GameObject _enterGameObject;
         private IInteract pointerEnterer;
         private InputController _input;
@@ -88,8 +88,8 @@ namespace CamInteractions
         {
             _canControll = isActive;
 
-            enter?.OnBreakInteract();
-            enter = null;
+            _heldInteract?.OnBreakInteract();
+            _heldInteract = null;
             pointerEnterer?.OnPointerExit();
             pointerEnterer = null;
             OnExit.OnNext(_enterGameObject);
@@ -113,10 +113,10 @@ namespace CamInteractions
                 {
                     if (hitInfo.collider.TryGetComponent<IInteract>(out IInteract interactor))
                     {
-                        enter = interactor;
+                        _heldInteract = interactor;
                         _currentProgress = 0f;
                         OnInteract.OnNext(true);
-                        enter?.OnStartInteract();
+                        _heldInteract?.OnStartInteract();
                     }
                     else
                     {
@@ -132,12 +132,12 @@ namespace CamInteractions
             }
             else
             {
-                if (enter != null)
+                if (_heldInteract != null)
                 {
                     // The field is cleared before the callback so that any re-entry sees no active
                     // hold.
-                    IInteract copy = enter;
-                    enter = null;
+                    IInteract copy = _heldInteract;
+                    _heldInteract = null;
                     OnInteract.OnNext(false);
                     copy?.OnBreakInteract();
                 }
@@ -154,33 +154,33 @@ namespace CamInteractions
 
             // While holding, hover tracking is paused; the hold breaks as soon as the ray leaves
             // the same interactable.
-            if (enter != null)
+            if (_heldInteract != null)
             {
                 if (Physics.Raycast(ray, out RaycastHit hitInfo, distance, layerMask.value,
                         QueryTriggerInteraction.Ignore))
                 {
-                    if (hitInfo.collider.TryGetComponent<IInteract>(out IInteract interactor) && enter == interactor)
+                    if (hitInfo.collider.TryGetComponent<IInteract>(out IInteract interactor) && _heldInteract == interactor)
                     {
                         // At TimeToUse = 2 and 60 fps, each frame adds about 0.0083, so completion
                         // takes about 120 frames.
-                        _currentProgress += Time.deltaTime / enter.TimeToUse;
+                        _currentProgress += Time.deltaTime / _heldInteract.TimeToUse;
                         OnUpdateInteractProgress.OnNext(_currentProgress);
-                        enter.OnUpdateProgress(_currentProgress);
+                        _heldInteract.OnUpdateProgress(_currentProgress);
 
                         // OnInteract(false) is sent after use as well as after a break, so
                         // listeners cannot tell them apart.
                         if (_currentProgress >= 1)
                         {
-                            IInteract copy = enter;
-                            enter = null;
+                            IInteract copy = _heldInteract;
+                            _heldInteract = null;
                             copy?.OnInteract();
                             OnInteract.OnNext(false);
                         }
                     }
                     else
                     {
-                        IInteract copy = enter;
-                        enter = null;
+                        IInteract copy = _heldInteract;
+                        _heldInteract = null;
                         OnInteract.OnNext(false);
                         copy?.OnBreakInteract();
                     }
@@ -188,8 +188,8 @@ namespace CamInteractions
                 }
                 else
                 {
-                    IInteract copy = enter;
-                    enter = null;
+                    IInteract copy = _heldInteract;
+                    _heldInteract = null;
                     OnInteract.OnNext(false);
                     copy?.OnBreakInteract();
                 }
