@@ -9,10 +9,10 @@ using Xunit;
 using static Play;
 
 /// <summary>
-/// One test a job, played from the start on the example's scenes.
+/// One test for each thing the game does, played from the start on the example's scenes.
 /// </summary>
 [Collection("PlayerLoop")]
-public class JobTests
+public class GameplayTests
 {
     private static Transform Find(string name) => GameHost.Find<Transform>().First(t => t.name == name);
 
